@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace sz.BglAnalyserJF {
+    class DirParkingData : List<BglParkingData> {
+
+        private const short _id = 0x57; //id of subsection record in cache file
+
+        internal void dump(BinaryWriter stream) {
+            stream.Write(_id);
+
+            int count = this.Count;
+            stream.Write(count);
+
+            foreach (var v in this) {
+                v.dump(stream);
+            }
+        }
+
+        internal void load(BinaryReader stream) {
+            short id = stream.ReadInt16();
+            if (id != _id) {
+                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "ID", "0x" + _id.ToString("X02"), "0x" + id.ToString("X02"));
+                FileLoadException e = new FileLoadException(exceptionStr);
+                throw e;
+            }
+
+            int size = stream.ReadInt32();
+            for (int i = 0; i < size; i++) {
+                BglParkingData data = new BglParkingData(stream);
+                this.Add(data);
+            }
+        }
+    }
+}

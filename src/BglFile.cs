@@ -179,6 +179,7 @@ public class BglFiles
       return;
     
     FileInfo[] files = searchDirInfo.GetFiles("*.bin");
+    Array.Sort(files, (a, b) => a.Name.Length != b.Name.Length ? a.Name.Length.CompareTo(b.Name.Length) : string.CompareOrdinal(a.Name, b.Name));
     if (_progress != null)
       _progress(files.Length, 0);
     for (int i = 0; i < files.Length; ++i)

@@ -19,8 +19,8 @@ namespace sz.BglAnalyserJF {
 
         protected void decompileHeader() {
             _id = _reader.ReadUInt16();
-            if ((_id != 0x1b) && (_id != 0x3d)) {
-                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16) 0x1b).ToString("X02") + " or 0x" + ((UInt16) 0x3d).ToString("X02"), "0x" + _id.ToString("X02"));
+            if ((_id != (UInt16)AirportRecord.SubrecordType.Parking) && (_id != (UInt16)AirportRecord.SubrecordType.Parking_FSX)) {
+                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16)AirportRecord.SubrecordType.Parking).ToString("X02") + " or 0x" + ((UInt16)AirportRecord.SubrecordType.Parking_FSX).ToString("X02"), "0x" + _id.ToString("X02"));
                 FileLoadException e = new FileLoadException(exceptionStr);
                 throw e;
             }
@@ -32,11 +32,11 @@ namespace sz.BglAnalyserJF {
         public void extractParkings(List<BglParkingData> parkingList) {
             for (int i = 0; i < nrParkings; i++) {
                 AirportParkingSubRecord data = null;
-                switch (id) {
-                    case 0x1b:
+                switch ((AirportRecord.SubrecordType)id) {
+                    case AirportRecord.SubrecordType.Parking:
                         data = new AirportParkingSubRecord(_reader);
                         break;
-                    case 0x3d:
+                    case AirportRecord.SubrecordType.Parking_FSX:
                         data = new AirportParkingSubRecord_FSX(_reader);
                         break;
 

@@ -13,9 +13,9 @@ internal class AirportRunwayHeader
   protected void decompile(BinaryReader reader)
   {
     _id = reader.ReadUInt16();
-    if (_id != 4)
+    if (_id != (UInt16)AirportRecord.SubrecordType.Runway)
     {
-      string msg = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16)4).ToString("X02"), "0x" + _id.ToString("X02"));
+      string msg = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16)AirportRecord.SubrecordType.Runway).ToString("X02"), "0x" + _id.ToString("X02"));
       FileLoadException ex = new FileLoadException(msg);
       throw ex;
     }

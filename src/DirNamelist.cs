@@ -202,7 +202,7 @@ namespace sz.BglAnalyserJF {
             //store all combinations of strings in a lookup table per icao
             _reader.BaseStream.Seek(startPos + header.offsetIcaos, SeekOrigin.Begin);
             for (int i = 0; i < header.nrIcaos; i++) {
-                String[] values = new string[5];
+                String[] values = new string[NrValueStrings];
 
                 NamelistRecordICAO icao = new NamelistRecordICAO(_reader);
                 String region = regionStrList[icao.indexRegion];

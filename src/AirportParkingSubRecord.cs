@@ -15,9 +15,9 @@ internal class AirportParkingSubRecord
   {
     _flags = reader.ReadUInt32();
 
-    _parkName = (BglParkingData.ParkName)(byte)(_flags & 63);
-    _pushback = (BglParkingData.Pushback)(byte)((_flags / 64) & 3);
-    _parkType = (BglParkingData.ParkType)(byte)((_flags / 256) & 15);
+    _parkName = (BglParkingData.ParkName)(_flags & 63);
+    _pushback = (BglParkingData.Pushback)((_flags / 64) & 3);
+    _parkType = (BglParkingData.ParkType)((_flags / 256) & 15);
     _parkingNumber = (ushort)((_flags / 4096) & 4095);
     _nrAirlineCodes = (ushort)(_flags / 16777216);
     _radius = reader.ReadSingle();

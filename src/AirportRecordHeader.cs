@@ -18,7 +18,7 @@ namespace sz.BglAnalyserJF {
 
             _id = reader.ReadUInt16();
             if ((_id != 0x03) && (_id != 0x3c)) {
-                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16)0x03).ToString("X02") + " or 0x" + ((UInt16)0x3c).ToString("X02"), "0x" + _id.ToString("X02"));
+                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + 0x03.ToString("X02") + " or 0x" + 0x3c.ToString("X02"), "0x" + _id.ToString("X02"));
                 FileLoadException e = new FileLoadException(exceptionStr);
                 throw e;
             }

@@ -25,8 +25,8 @@ namespace sz.BglAnalyserJF
   
     public byte primaryRunwayNumber { get { return _primaryRunwayNumber; } }
     public byte secondaryRunwayNumber { get { return _secondaryRunwayNumber; } }
-    public BglRunwayData.Designator primaryRunwayDesignator { get { return (BglRunwayData.Designator)(byte)(_designators & 15); } }
-    public BglRunwayData.Designator secondaryRunwayDesignator { get { return (BglRunwayData.Designator)(byte)(_designators / 16); } }
+    public BglRunwayData.Designator primaryRunwayDesignator { get { return (BglRunwayData.Designator)(_designators & 15); } }
+    public BglRunwayData.Designator secondaryRunwayDesignator { get { return (BglRunwayData.Designator)(_designators / 16); } }
     
     private BglRunwayData.Surface _surface;
     private byte _primaryRunwayNumber, _secondaryRunwayNumber;
@@ -126,8 +126,8 @@ namespace sz.BglAnalyserJF
           _heading -= 360;
       }
 
-      _lightsEdge = (LightFlags)(byte)(runway.lightFlags & 3);	// bits 0 and 1
-      _lightsCenter = (LightFlags)(byte)((runway.lightFlags >> 2) & 3);	// bits 2 and 3
+      _lightsEdge = (LightFlags)(runway.lightFlags & 3);	// bits 0 and 1
+      _lightsCenter = (LightFlags)((runway.lightFlags >> 2) & 3);	// bits 2 and 3
       _lightsIsCenterRed = (runway.lightFlags & 16) == 16;
     }
 

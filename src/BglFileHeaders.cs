@@ -26,7 +26,7 @@ namespace sz.BglAnalyserJF {
         protected void decompile(BinaryReader reader) {
             _id = reader.ReadUInt16();
             if (_id != 0x27) {
-                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16)0x27).ToString("X04"), "0x" + _id.ToString("X04"));
+                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + 0x27.ToString("X04"), "0x" + _id.ToString("X04"));
                 FileLoadException e = new FileLoadException(exceptionStr);
                 throw e;
             }

@@ -89,11 +89,11 @@ namespace sz.BglAnalyserJF {
         private UInt16 _indexAirport;
         private UInt32 _ICAOCoded;
 
-        public NamelistRecordICAO(System.IO.BinaryReader reader) {
+        public NamelistRecordICAO(BinaryReader reader) {
             this.decompile(reader);
         }
 
-        protected void decompile(System.IO.BinaryReader reader) {
+        protected void decompile(BinaryReader reader) {
             _indexRegion = reader.ReadByte();
             _indexCountry = reader.ReadByte();
             _indexState = reader.ReadUInt16();
@@ -242,7 +242,7 @@ namespace sz.BglAnalyserJF {
                 //and read the whole record
                 StringBuilder strBuilder = new StringBuilder();
                 char c;
-                while ((c = reader.ReadChar()) != (char) 0) {
+                while ((c = reader.ReadChar()) != '\0') {
                     strBuilder.Append(c);
                 }
                 listToFill.Add(strBuilder.ToString());

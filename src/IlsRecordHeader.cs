@@ -38,7 +38,7 @@ namespace sz.BglAnalyserJF {
 
             _id = reader.ReadUInt16();
             if (_id != 0x13) {
-                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + ((UInt16)0x13).ToString("X04"), "0x" + _id.ToString("X04"));
+                String exceptionStr = BglFile.getExceptionStrExpectedFound(this, "Id", "0x" + 0x13.ToString("X04"), "0x" + _id.ToString("X04"));
                 FileLoadException e = new FileLoadException(exceptionStr);
                 throw e;
             }

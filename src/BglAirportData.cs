@@ -40,14 +40,11 @@ namespace sz.BglAnalyserJF {
         }
 
         internal void setIls(DirIls ilsData) {
-            String key;
-            double freq;
             foreach (var v in this.RwyIx) { //<String, BglRunwayData>
                 if (v.Value.hasILS) {
-                    key = this.ICAO + "_" + v.Value.ilsICAO;
+                    String key = this.ICAO + "_" + v.Value.ilsICAO;
                     try { //some mods have wrong runway-to-ils assignments...
-                        freq = ilsData[key].frequency;
-                        v.Value.ilsFrequency = freq;
+                        v.Value.ilsFrequency = ilsData[key].frequency;
                     }  catch { }
                 }
             }

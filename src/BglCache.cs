@@ -32,8 +32,7 @@ namespace sz.BglAnalyserJF {
                 cacheStr = Filename + (_cache.Count + 1) + Suffix;
                 _cache.Add(sceneryDir, cacheStr);
             }
-            cacheStr = Path.Combine(_path, cacheStr);
-            return cacheStr;
+            return Path.Combine(_path, cacheStr);
         }
 
         private void load() {

@@ -10,13 +10,11 @@ namespace sz.BglAnalyserJF {
                    'P', 'Q', 'R', 'S', 'T', 'U', 'V', 'W', 'X', 'Y', 'Z' };
 
         public static double longitude(int bglLon) {
-            double lonDeg = bglLon * 360.0 / (3.0 * 0x10000000) - 180.0;
-            return lonDeg;
+            return bglLon * 360.0 / (3.0 * 0x10000000) - 180.0;
         }
 
         public static double latitude(int bglLat) {
-            double latDeg = 90.0 - bglLat * 180.0 / (2.0 * 0x10000000);
-            return latDeg;
+            return 90.0 - bglLat * 180.0 / (2.0 * 0x10000000);
         }
         
         public static double elevation(int bglAlt) {

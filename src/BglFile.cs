@@ -184,8 +184,7 @@ public class BglFiles
       _progress(files.Length, 0);
     for (int i = 0; i < files.Length; ++i)
     {
-      string fullName = files[i].FullName;
-      readCacheFile(fullName, airports, namelist, ilsData);
+      readCacheFile(files[i].FullName, airports, namelist, ilsData);
       if (_progress != null)
         _progress(files.Length, i + 1);
     }
@@ -470,9 +469,8 @@ public class BglFile
 
   internal static string getExceptionStrExpectedFound(object o, string context, string expected, string found)
   {
-    string msg = o.GetType().ToString() + ": invalid BGL file; expected " + context +
+    return o.GetType().ToString() + ": invalid BGL file; expected " + context +
       " \"" + expected + "\", found \"" + found + "\"";
-    return msg;
   }
 }
 

@@ -35,8 +35,7 @@ namespace sz.BglAnalyserJF {
                 return this.filename.CompareTo(other.filename);
             }
             if (this.timeStamp_binary != other.timeStamp_binary) {
-                long a = this.timeStamp_binary;
-                return a.CompareTo(other.timeStamp_binary);
+                return this.timeStamp_binary.CompareTo(other.timeStamp_binary);
             }
             return this.length.CompareTo(other.length);
         }

@@ -11,8 +11,7 @@ internal class DirDeleteData : List<BglDeleteData>
   internal void dump(BinaryWriter stream)
   {
     stream.Write(_id);
-    int n = Count;
-    stream.Write(n);
+    stream.Write(Count);
     foreach (BglDeleteData d in this)
       d.dump(stream);
   }
@@ -20,10 +19,9 @@ internal class DirDeleteData : List<BglDeleteData>
   internal void load(BinaryReader stream)
   {
     short s = stream.ReadInt16();
-    string msg;
     if (s != _id)
     {
-      msg = BglFile.getExceptionStrExpectedFound(this, "ID", "0x" + _id.ToString("X02"), "0x" + s.ToString("X02"));
+      string msg = BglFile.getExceptionStrExpectedFound(this, "ID", "0x" + _id.ToString("X02"), "0x" + s.ToString("X02"));
       FileLoadException ex = new FileLoadException(msg);
       throw ex;
     }

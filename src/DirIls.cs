@@ -9,8 +9,7 @@ namespace sz.BglAnalyserJF {
         internal void dump(BinaryWriter stream) {
             stream.Write(_id);
 
-            int count = this.Count;
-            stream.Write(count);
+            stream.Write(this.Count);
 
             foreach (var v in this) {
                 stream.Write(v.Key);

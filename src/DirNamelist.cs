@@ -10,8 +10,7 @@ namespace sz.BglAnalyserJF {
         internal void dump(BinaryWriter stream) {
             stream.Write(_id);
 
-            int count = this.Count;
-            stream.Write(count);
+            stream.Write(this.Count);
 
             foreach (var v in this) {
                 stream.Write(v.Key);
@@ -100,9 +99,7 @@ namespace sz.BglAnalyserJF {
             _indexCity = reader.ReadUInt16();
             _indexAirport = reader.ReadUInt16();
             _ICAOCoded = reader.ReadUInt32();
-            UInt32 tmp = _indexState;
-            tmp = tmp >> 4;
-            _indexState = (UInt16) tmp;
+            _indexState = (UInt16)(_indexState >> 4);
 
             //force skip,because i dont know if the byte access above is okay for conversion!?
             reader.BaseStream.Seek(8, SeekOrigin.Current);
@@ -228,8 +225,7 @@ namespace sz.BglAnalyserJF {
             //get record indexes
             List<UInt32> listOfIndexes = new List<uint>();
             for (UInt16 i = 0; i < nrStrings; i++) {
-                UInt32 tmp = reader.ReadUInt32();
-                listOfIndexes.Add(tmp);
+                listOfIndexes.Add(reader.ReadUInt32());
             }
 
             //get strings per index

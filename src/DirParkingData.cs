@@ -10,8 +10,7 @@ namespace sz.BglAnalyserJF {
         internal void dump(BinaryWriter stream) {
             stream.Write(_id);
 
-            int count = this.Count;
-            stream.Write(count);
+            stream.Write(this.Count);
 
             foreach (var v in this) {
                 v.dump(stream);

@@ -5,8 +5,7 @@ namespace sz.BglAnalyserJF
 {
 internal class DirDeleteData : List<BglDeleteData>
 {
-  private const short
-  _id = 85;
+  private const short _id = 85;
   
   internal void dump(BinaryWriter stream)
   {
@@ -18,10 +17,10 @@ internal class DirDeleteData : List<BglDeleteData>
   
   internal void load(BinaryReader stream)
   {
-    short s = stream.ReadInt16();
-    if (s != _id)
+    short id = stream.ReadInt16();
+    if (id != _id)
     {
-      string msg = BglFile.getExceptionStrExpectedFound(this, "ID", "0x" + _id.ToString("X02"), "0x" + s.ToString("X02"));
+      string msg = BglFile.getExceptionStrExpectedFound(this, "ID", "0x" + _id.ToString("X02"), "0x" + id.ToString("X02"));
       FileLoadException ex = new FileLoadException(msg);
       throw ex;
     }

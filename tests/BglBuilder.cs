@@ -5,7 +5,7 @@ using System.Text;
 
 namespace sz.BglAnalyserJF.Tests {
 
-    // Writes small BGL files as bgl-format.md lays them out: the header, a section pointer per section,
+    // Writes small BGL files in the layout that the readers expect: the header, a section pointer per section,
     // then for each section one section header followed by its records.
     class BglBuilder {
 
